@@ -237,11 +237,15 @@ namespace EncoreLite.DAL
             };
         }
 
+        /// <summary>
+        /// The catalogue's ids are fixed (taken from the sort order), so they stay the same while
+        /// nothing is stored.
+        /// </summary>
         private static DeviceData NewDevice(string description, int sortOrder, params Country[] soldIn)
         {
             return new DeviceData
             {
-                EquipmentGuid = Guid.NewGuid(),
+                EquipmentGuid = new Guid(sortOrder + 1, 0, 0, new byte[8]),
                 Description = description,
                 Active = true,
                 SortOrder = sortOrder,
