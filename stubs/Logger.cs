@@ -29,7 +29,7 @@ namespace Encore.Logger
 
         private static void Write(string level, string message, Exception exception, Type type)
         {
-            string line = string.Join("\t", DateTime.Now.ToString("o"), level, type == null ? string.Empty : type.FullName,
+            string line = string.Join("\t", DateTime.Now.ToString("o"), level, type.FullName,
                 message, exception == null ? string.Empty : exception.Message);
             File.AppendAllText(LOG_FILE, line + Environment.NewLine);
         }
