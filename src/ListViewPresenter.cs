@@ -219,7 +219,7 @@ namespace Obtedex.EncoreBasic.OrganizationPresenter {
             foreach (PhysicianData pd in _physicianList) {              
               EncoreListItem item = new EncoreListItem();
               item.DataID = pd.PhysicianGuid;
-              item.DataValue = pd.LastName + pd.FirstName;
+              item.DataValue = pd.LastName + ", " + pd.FirstName;
               listItems.Add(item);
             }
             break;
@@ -501,13 +501,12 @@ namespace Obtedex.EncoreBasic.OrganizationPresenter {
         if (listItem.DataID == Guid.Empty) {
           //this is an insert operation
           try {
-            MaskList list = MaskList.Factory();
-            MaskData ed = new MaskData();
-            ed.Active = listItem.Active;
-            ed.EquipmentGuid = Guid.NewGuid();  //new guid guaranteed to be unique.
-            ed.SortOrder = listItem.SortOrder;
-            ed.Description = listItem.DataValue;
-            list.AddMask(ed);
+            PhysicianList list = PhysicianList.Factory();
+            PhysicianData ed = new PhysicianData();
+            ed.PhysicianGuid = Guid.NewGuid();  //new guid guaranteed to be unique.
+            ed.LastName = listItem.DataValue;
+            list.AddPhysician(ed);
+            list.Save();
           } catch (Exception) {
             throw;
           }
@@ -515,8 +514,9 @@ namespace Obtedex.EncoreBasic.OrganizationPresenter {
           //this is an update operation
           try {
             PhysicianList list = PhysicianList.Factory();
-            PhysicianData ed = new PhysicianData();            
+            PhysicianData ed = list.GetPhysician(listItem.DataID);
             list.UpdatePhysician(ed);
+            list.Save();
           } catch (Exception) {
             throw;
           }

@@ -64,7 +64,7 @@ namespace Tests
         {
             StorePhysician(PhysicianList.Factory(), "Ann", "Lee");
 
-            Assert.Equal(new[] { "LeeAnn" }, Shown(ListTypes.Physician));
+            Assert.Equal(new[] { "Lee, Ann" }, Shown(ListTypes.Physician));
         }
 
         [Fact]
@@ -100,6 +100,18 @@ namespace Tests
             Assert.Equal(new[] { "B", "A2" }, Shown(listType));
             Assert.False(_view.ListItems[1].Active);
             Assert.Empty(Shown(otherType));
+        }
+
+        [Fact]
+        public void SaveList_Physicians_AddsToPhysicianStoreAndKeepsStoredOnes()
+        {
+            PhysicianData lee = StorePhysician(PhysicianList.Factory(), "Ann", "Lee");
+            _view.ListType = ListTypes.Physician;
+
+            Assert.True(_presenter.SaveList(new[] { new EncoreListItem(lee.PhysicianGuid, "Lee, Ann", true, 0), new EncoreListItem(Guid.Empty, "Roe", true, 1) }));
+            Assert.Empty(MaskList.Factory());
+            Assert.Equal(new[] { "Lee", "Roe" }, PhysicianList.Factory().Select(physician => physician.LastName).OrderBy(name => name));
+            Assert.Equal("Ann", PhysicianList.Factory().GetPhysician(lee.PhysicianGuid).FirstName);
         }
 
         [Fact]
