@@ -516,7 +516,6 @@ namespace Obtedex.EncoreBasic.OrganizationPresenter {
             PhysicianList list = PhysicianList.Factory();
             PhysicianData ed = list.GetPhysician(listItem.DataID);
             list.UpdatePhysician(ed);
-            list.Save();
           } catch (Exception) {
             throw;
           }
