@@ -139,16 +139,16 @@ namespace Obtedex.EncoreBasic.OrganizationPresenter {
     public virtual IList<EncoreListItem> GetCopyOfListItems() {
       int position = 0;
 
-      IList<EncoreListItem> back_listItems = new List<EncoreListItem>();
+      IList<EncoreListItem> copyOfListItems = new List<EncoreListItem>();
       foreach (EncoreListItem item in ListItems) {
         // This writes SortOrder back onto the same item objects the view holds. Only the list
         // container is new. The grid items therefore take their row position as sort order: the
         // first row gets 0, the second 1, and so on.
         item.SortOrder = position;
         position++;
-        back_listItems.Add(item);
+        copyOfListItems.Add(item);
       }
-      return back_listItems;
+      return copyOfListItems;
     }
 
     /// <summary>
@@ -163,9 +163,9 @@ namespace Obtedex.EncoreBasic.OrganizationPresenter {
         IList<EncoreListItem> listItems = new List<EncoreListItem>();        
         switch (selectedList) {
           case ListTypes.Accessory:
-            AccessoryList _accessoryList = AccessoryList.Factory();
-            _accessoryList.Sort();
-            foreach (AccessoryData ad in _accessoryList) {
+            AccessoryList accessoryList = AccessoryList.Factory();
+            accessoryList.Sort();
+            foreach (AccessoryData ad in accessoryList) {
               EncoreListItem item = new EncoreListItem();
               item.DataID = ad.EquipmentGuid;
               item.DataValue = ad.Description;
@@ -175,9 +175,9 @@ namespace Obtedex.EncoreBasic.OrganizationPresenter {
             }
             break;
           case ListTypes.Mask:
-            MaskList _maskList = MaskList.Factory();
-            _maskList.Sort();
-            foreach (MaskData md in _maskList) {
+            MaskList maskList = MaskList.Factory();
+            maskList.Sort();
+            foreach (MaskData md in maskList) {
               EncoreListItem item = new EncoreListItem();
               item.DataID = md.EquipmentGuid;
               item.DataValue = md.Description;
@@ -187,9 +187,9 @@ namespace Obtedex.EncoreBasic.OrganizationPresenter {
             }
             break;
           case ListTypes.Humidifier:
-            HumidifierList _humidifierList = HumidifierList.Factory();
-            _humidifierList.Sort();
-            foreach (HumidifierData hd in _humidifierList) {
+            HumidifierList humidifierList = HumidifierList.Factory();
+            humidifierList.Sort();
+            foreach (HumidifierData hd in humidifierList) {
               EncoreListItem item = new EncoreListItem();
               item.DataID = hd.EquipmentGuid;
               item.DataValue = hd.Description;
@@ -199,9 +199,9 @@ namespace Obtedex.EncoreBasic.OrganizationPresenter {
             }
             break;
           case ListTypes.Device:
-            DeviceList _deviceList = DeviceList.Factory();
-            _deviceList.Sort();
-            foreach(DeviceData dd in _deviceList) {
+            DeviceList deviceList = DeviceList.Factory();
+            deviceList.Sort();
+            foreach(DeviceData dd in deviceList) {
               // Devices not supported in the current country are left out of the grid entirely.
               // They can never be reordered or edited from here.
               if(dd.SupportedInCountry) {
@@ -215,8 +215,8 @@ namespace Obtedex.EncoreBasic.OrganizationPresenter {
             }
             break;
           case ListTypes.Physician:
-            PhysicianList _physicianList = PhysicianList.Factory();
-            foreach (PhysicianData pd in _physicianList) {              
+            PhysicianList physicianList = PhysicianList.Factory();
+            foreach (PhysicianData pd in physicianList) {              
               EncoreListItem item = new EncoreListItem();
               item.DataID = pd.PhysicianGuid;
               item.DataValue = pd.LastName + ", " + pd.FirstName;
