@@ -208,7 +208,7 @@ namespace Obtedex.EncoreBasic.OrganizationPresenter
                 TypeConverter converter = TypeDescriptor.GetConverter(typeof(ListTypes));
                 if (converter != null)
                 {
-                    return converter.ConvertToString(_listViewPresenter.ListType).ToString();
+                    return converter.ConvertToString(_listViewPresenter.ListType);
                 }
                 return null;
             }
